@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+public class VerticleRoadInfo
+{
+    public VerticleType type;
+    public int howManyCarOnLine;
+    public float mindDistanceBetweenCars;
+    public float minCarSpeed;
+}
+public class Level
+{
+    public int distance;
+    public List<VerticleRoadInfo> verticlesRoads;
+    public Level()
+    {
+        verticlesRoads = new List<VerticleRoadInfo>();
+    }
+}

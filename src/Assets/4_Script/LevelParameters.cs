@@ -1,0 +1,249 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class LevelParameters : MonoBehaviour {
+
+    public static int UserLevel
+    {
+        set
+        {
+            PlayerPrefs.SetInt("UserLevel",value);
+        }
+        get
+        {
+            return PlayerPrefs.GetInt("UserLevel",1);        }
+    }
+    public static bool OnTutorial
+    {
+        set
+        {
+            if (value==false)
+            {
+                PlayerPrefs.SetInt("totoiscomplete", 1231);
+            }
+            else
+            {
+                PlayerPrefs.SetInt("totoiscomplete", 0);
+            }
+        }
+        get
+        {
+            if(PlayerPrefs.GetInt("totoiscomplete",0)==0)
+            return true;
+            return false;
+        }
+    }
+   
+    void Start()
+    {
+	}
+
+    public static int GetLevelDistance()
+    {
+        if (OnTutorial)
+        {
+            return 80;
+        }
+
+        int counter = 60;
+        if(UserLevel==1)
+        {
+            counter += 10;
+        }
+        else if (UserLevel == 1)
+        {
+            counter += 25;
+        }
+        else
+        {
+            counter += 25;
+            counter += UserLevel * 20;
+        }
+        counter = Mathf.Clamp(counter,70,200);
+        return counter;
+    }
+    public static int GetVerticleRoadSquence()
+    {
+        if (OnTutorial)
+        {
+            return UnityEngine.Random.Range(1,4);
+        }
+
+        int rash = UnityEngine.Random.Range(0,100);
+        int ret = 1;
+        if(rash<35)
+        {
+             float c =UnityEngine.Random.Range(1,1+UserLevel*.85f);
+             ret =(int)c;
+        }
+        else if(rash<60)
+        {
+            float c = UnityEngine.Random.Range(2, 2 + UserLevel * .85f);
+            ret = (int)c;
+        }
+        else if(rash<80)
+        {
+            float c = UnityEngine.Random.Range(3, 3 + UserLevel * .85f);
+            ret = (int)c;
+        }
+        else if(rash<90)
+        {
+            float c = UnityEngine.Random.Range(4, 4 + UserLevel * .85f);
+            ret = (int)c;
+        }
+        else
+        {
+            float c = UnityEngine.Random.Range(5, 5 + UserLevel * .85f);
+            ret = (int)c;
+        }
+
+        ret = Mathf.Clamp(ret,1,10);
+
+        return ret;
+    }
+    public static int GetVerticleEmtySquence()
+    {
+        if (OnTutorial)
+        {
+            int rash = UnityEngine.Random.Range(0, 100);
+            if (rash < 50)
+            {
+                return 1;
+            } 
+            else if (rash < 90)
+            {
+                return 2;
+            }
+            else
+            {
+                return 3;
+            }
+        }
+
+        if(UserLevel==1)
+        {
+            //more empty track
+            int rash = UnityEngine.Random.Range(0, 100);
+            if (rash < 50)
+            {
+                //4 to 6 count for empty
+                return UnityEngine.Random.Range(4, 7);
+            }
+            else if (rash < 80)
+            {
+                return UnityEngine.Random.Range(3, 4);
+            }
+            else
+            {
+                return UnityEngine.Random.Range(1, 3);
+            }
+        }
+        else if(UserLevel == 2)
+        {
+            //less empty track
+            int rash = UnityEngine.Random.Range(0, 100);
+            if (rash < 30)
+            {
+                //4 to 6 count for empty
+                return UnityEngine.Random.Range(4, 7);
+            }
+            else if (rash < 60)
+            {
+                return UnityEngine.Random.Range(3, 4);
+            }
+            else
+            {
+                return UnityEngine.Random.Range(1, 3);
+            }
+        }
+        if (UserLevel == 3)
+        {
+            //less empty track
+            int rash = UnityEngine.Random.Range(0, 100);
+            if (rash < 20)
+            {
+                //4 to 6 count for empty
+                return UnityEngine.Random.Range(4, 7);
+            }
+            else if (rash < 50)
+            {
+                return UnityEngine.Random.Range(3, 4);
+            }
+            else
+            {
+                return UnityEngine.Random.Range(1, 3);
+            }
+        }
+        else
+        {
+            //less empty track
+            int rash = UnityEngine.Random.Range(0, 100);
+            if (rash < 40)
+            {
+                //1 to 4 count for emty
+                return 1;
+            }
+            else if (rash < 80)
+            {
+                return 2;
+            }
+            else if (rash < 90)
+            {
+                return 3;
+            }
+            else
+                return 4;
+            
+        }
+   
+    }
+
+    public static int GetHowManyCarOnLine()
+    {
+        int rash = UnityEngine.Random.Range(0, 100);
+        if (rash < 60)
+        {
+            return 1;
+        }
+        else if (rash < 90)
+        {
+            return 2;
+        }
+        else
+        {
+            return 3;
+        }
+    }
+    public static float GetMindDistanceBetweenCars()
+    {
+        int rash = UnityEngine.Random.Range(0, 100);
+        if (rash < 50)
+        {
+            return 7;
+        }
+        else if(rash<90)
+        {
+            return 6;
+        }
+        else
+        {
+            return 5;
+        }
+    }
+    public static float GetMindCarSpeed() 
+    {
+        int rash = UnityEngine.Random.Range(0, 100);
+        if (rash < 50)
+        {
+            return 2;
+        }
+        else if (rash < 90)
+        {
+            return 2.35f;
+        }
+        else
+        {
+            return 2.7f;
+        }
+    }
+}

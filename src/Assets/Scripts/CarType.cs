@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum CarType
+{
+    shortCar,
+    normalCar,
+    middleCar,
+    longCar
+}

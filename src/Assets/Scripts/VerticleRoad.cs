@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public enum VerticleType
+{
+    road,
+    bg
+}
+
+public class VerticleRoad : MonoBehaviour
+{
+    // Start is called before the first frame update
+
+    void Start()
+    {
+
+    }
+    void Update()
+    {
+
+
+    }
+}
