@@ -303,16 +303,15 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
+        // The box's world extent on each axis is the sum of its three turned half-sides, taken without their signs.
         internal (Vector3 min, Vector3 max) Bounds()
         {
-            var corners = new List<Vector3>();
-            for (int i = 0; i < 8; i++)
-            {
-                var corner = new Vector3((i & 1) == 0 ? -size.x : size.x, (i & 2) == 0 ? -size.y : size.y, (i & 4) == 0 ? -size.z : size.z);
-                corners.Add(transform.position + transform.Turn(center + corner / 2));
-            }
-            return (new Vector3(corners.Min(c => c.x), corners.Min(c => c.y), corners.Min(c => c.z)),
-                new Vector3(corners.Max(c => c.x), corners.Max(c => c.y), corners.Max(c => c.z)));
+            var x = transform.Turn(new Vector3(size.x / 2, 0, 0));
+            var y = transform.Turn(new Vector3(0, size.y / 2, 0));
+            var z = transform.Turn(new Vector3(0, 0, size.z / 2));
+            var extent = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+            var middle = transform.position + transform.Turn(center);
+            return (middle - extent, middle + extent);
         }
     }
 
