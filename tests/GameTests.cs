@@ -187,7 +187,7 @@ public class GameTests : IDisposable
         Assert.True(game.ui.LastScore >= score && score > 0);
         Assert.Equal(game.ui.LastScore.ToString(), game.ui.lastScoreOnOver.text);
         Assert.Equal(game.ui.LastScore.ToString(), game.ui.bestScoreTxt.text);
-        Assert.Equal(game.ui.LastScore, game.ui.BestScoree);
+        Assert.Equal(game.ui.LastScore, game.ui.BestScore);
         Assert.Equal("0", game.ui.scoreInGameTxt.text);
         Assert.Contains("design event MyMetaData:GameOverrLevel:1", output.ToString());
         Assert.Contains("design event MyMetaData:FirstGameOverrLevel:1", output.ToString());
@@ -258,7 +258,7 @@ public class GameTests : IDisposable
         game.Do("tap");
         game.Do("wait 0.3");
         Crash(game);
-        var best = game.ui.BestScoree;
+        var best = game.ui.BestScore;
 
         PlayerPrefs.UseFile(file);
         File.Delete(file);
@@ -307,16 +307,16 @@ public class GameTests : IDisposable
     {
         int[] Runs(Func<int> run) => Enumerable.Range(0, 400).Select(_ => run()).Distinct().OrderBy(n => n).ToArray();
         LevelParameters.OnTutorial = true;
-        Assert.Equal(new[] { 1, 2, 3 }, Runs(LevelParameters.GetVerticleRoadSquence));
-        Assert.Equal(new[] { 1, 2, 3 }, Runs(LevelParameters.GetVerticleEmtySquence));
+        Assert.Equal(new[] { 1, 2, 3 }, Runs(LevelParameters.GetVerticleRoadSequence));
+        Assert.Equal(new[] { 1, 2, 3 }, Runs(LevelParameters.GetVerticleEmptySequence));
         LevelParameters.OnTutorial = false;
         LevelParameters.UserLevel = 1;
-        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Runs(LevelParameters.GetVerticleRoadSquence));
-        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Runs(LevelParameters.GetVerticleEmtySquence));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Runs(LevelParameters.GetVerticleRoadSequence));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Runs(LevelParameters.GetVerticleEmptySequence));
         LevelParameters.UserLevel = 4;
-        Assert.Equal(new[] { 1, 2, 3, 4 }, Runs(LevelParameters.GetVerticleEmtySquence));
+        Assert.Equal(new[] { 1, 2, 3, 4 }, Runs(LevelParameters.GetVerticleEmptySequence));
         LevelParameters.UserLevel = 12;
-        Assert.Equal(Enumerable.Range(1, 10), Runs(LevelParameters.GetVerticleRoadSquence));
+        Assert.Equal(Enumerable.Range(1, 10), Runs(LevelParameters.GetVerticleRoadSequence));
     }
 
     [Fact]
@@ -324,8 +324,8 @@ public class GameTests : IDisposable
     {
         float[] Values(Func<float> draw) => Enumerable.Range(0, 300).Select(_ => draw()).Distinct().OrderBy(v => v).ToArray();
         Assert.Equal(new[] { 1f, 2, 3 }, Values(() => LevelParameters.GetHowManyCarOnLine()));
-        Assert.Equal(new[] { 5f, 6, 7 }, Values(LevelParameters.GetMindDistanceBetweenCars));
-        Assert.Equal(new[] { 2f, 2.35f, 2.7f }, Values(LevelParameters.GetMindCarSpeed));
+        Assert.Equal(new[] { 5f, 6, 7 }, Values(LevelParameters.GetMinDistanceBetweenCars));
+        Assert.Equal(new[] { 2f, 2.35f, 2.7f }, Values(LevelParameters.GetMinCarSpeed));
     }
 
     [Theory]

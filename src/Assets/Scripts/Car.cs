@@ -32,8 +32,8 @@ public class Car : MonoBehaviour {
 
 
         int id = LevelParameters.UserLevel % skins.Count;
-        int rash=UnityEngine.Random.Range(0, 2);
-        if(rash==1)
+        int random=UnityEngine.Random.Range(0, 2);
+        if(random==1)
         {
             id += 1;
             if (id >= skins.Count)
@@ -107,12 +107,12 @@ public class Car : MonoBehaviour {
         }
     }
 
-    public IEnumerator GiveCrashForce(Vector3 crushPoint,float waitTime)
+    public IEnumerator GiveCrashForce(Vector3 crashPoint,float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
 
 
-        Vector3 dir = (_transform.position - crushPoint).normalized;
+        Vector3 dir = (_transform.position - crashPoint).normalized;
 
         float force = 75;
 

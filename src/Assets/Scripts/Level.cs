@@ -4,7 +4,7 @@ public class VerticleRoadInfo
 {
     public VerticleType type;
     public int howManyCarOnLine;
-    public float mindDistanceBetweenCars;
+    public float minDistanceBetweenCars;
     public float minCarSpeed;
 }
 public class Level

@@ -45,27 +45,27 @@ public class LevelManager : MonoBehaviour {
         Level levelInfo = new Level();
         levelInfo.distance = LevelParameters.GetLevelDistance();
         int counter = levelInfo.distance;
-        int lengthCoreter = 0;
+        int lengthCounter = 0;
         bool roadType = true;
-        while (lengthCoreter < counter)
+        while (lengthCounter < counter)
         {
             if (roadType)
             {
-                int line = LevelParameters.GetVerticleRoadSquence();
+                int line = LevelParameters.GetVerticleRoadSequence();
                 for (int i=0;i<line;i++)
                 {
                     VerticleRoadInfo v = new VerticleRoadInfo();
                     v.type = VerticleType.road;
                     v.howManyCarOnLine = LevelParameters.GetHowManyCarOnLine();
-                    v.mindDistanceBetweenCars = LevelParameters.GetMindDistanceBetweenCars();
-                    v.minCarSpeed = LevelParameters.GetMindCarSpeed()+UnityEngine.Random.Range(0,.05f);
+                    v.minDistanceBetweenCars = LevelParameters.GetMinDistanceBetweenCars();
+                    v.minCarSpeed = LevelParameters.GetMinCarSpeed()+UnityEngine.Random.Range(0,.05f);
                     levelInfo.verticlesRoads.Add(v);
-                    lengthCoreter += 1;
+                    lengthCounter += 1;
                 }
             }
             else
             {
-                int line = LevelParameters.GetVerticleEmtySquence();
+                int line = LevelParameters.GetVerticleEmptySequence();
                 if(line!=0)
                 {
                     for (int i = 0; i < line; i++)
@@ -73,7 +73,7 @@ public class LevelManager : MonoBehaviour {
                         VerticleRoadInfo v = new VerticleRoadInfo();
                         v.type = VerticleType.bg;
                         levelInfo.verticlesRoads.Add(v);
-                        lengthCoreter += 1;
+                        lengthCounter += 1;
                     }
                 }
             }
@@ -95,41 +95,41 @@ public class LevelManager : MonoBehaviour {
                 lastZRoads = v.position.z;
                 VerticleRoadInfo verticleInfo = level.verticlesRoads[i];
 
-                int howmanyCardRight = 0;
-                int howmanyCardLeft = 0;
-                int rash=UnityEngine.Random.Range(0, 2);
+                int howManyCarsRight = 0;
+                int howManyCarsLeft = 0;
+                int random=UnityEngine.Random.Range(0, 2);
 
-                if (rash == 0)
+                if (random == 0)
                 {
-                    howmanyCardRight = verticleInfo.howManyCarOnLine;
-                    rash = UnityEngine.Random.Range(0, 100);
-                    if (rash < 40)
-                        howmanyCardLeft = 1;
+                    howManyCarsRight = verticleInfo.howManyCarOnLine;
+                    random = UnityEngine.Random.Range(0, 100);
+                    if (random < 40)
+                        howManyCarsLeft = 1;
                 }
                 else
                 {
-                    howmanyCardLeft = verticleInfo.howManyCarOnLine;
-                    rash = UnityEngine.Random.Range(0,100);
-                    if (rash<40)
-                        howmanyCardRight = 1;
+                    howManyCarsLeft = verticleInfo.howManyCarOnLine;
+                    random = UnityEngine.Random.Range(0,100);
+                    if (random<40)
+                        howManyCarsRight = 1;
                 }
                
-                float rastgeleX = UnityEngine.Random.Range(0,(rightSpawnPos*2-verticleInfo.mindDistanceBetweenCars*howmanyCardRight));
-                for (int j = 0; j < howmanyCardRight; j++)
+                float randomX = UnityEngine.Random.Range(0,(rightSpawnPos*2-verticleInfo.minDistanceBetweenCars*howManyCarsRight));
+                for (int j = 0; j < howManyCarsRight; j++)
                 {
                     Car car = SpawnCar();
 
-                    car.StartEngine(new Vector3(leftSpawnPos + j * verticleInfo.mindDistanceBetweenCars + rastgeleX, 
+                    car.StartEngine(new Vector3(leftSpawnPos + j * verticleInfo.minDistanceBetweenCars + randomX, 
                         0, 
                         v.position.z-.375f),
                         verticleInfo.minCarSpeed,1);
                 }
-                float rastgeleX2 = UnityEngine.Random.Range(0, (rightSpawnPos*2 - verticleInfo.mindDistanceBetweenCars * howmanyCardLeft));
-                for (int j = 0; j < howmanyCardLeft; j++)
+                float randomX2 = UnityEngine.Random.Range(0, (rightSpawnPos*2 - verticleInfo.minDistanceBetweenCars * howManyCarsLeft));
+                for (int j = 0; j < howManyCarsLeft; j++)
                 {
                     Car car = SpawnCar();
 
-                    car.StartEngine(new Vector3(rightSpawnPos - j * verticleInfo.mindDistanceBetweenCars - rastgeleX2,
+                    car.StartEngine(new Vector3(rightSpawnPos - j * verticleInfo.minDistanceBetweenCars - randomX2,
                         0,
                         v.position.z + .375f),
                         verticleInfo.minCarSpeed,-1);
@@ -149,8 +149,8 @@ public class LevelManager : MonoBehaviour {
             chance+=(LevelParameters.UserLevel-2)*5;
         }
         chance = Mathf.Clamp(chance, 65, 100);
-        int rash = UnityEngine.Random.Range(0, chance);
-        if (rash < 65)
+        int random = UnityEngine.Random.Range(0, chance);
+        if (random < 65)
         {
             //Normal Car
             if (passiveCars.Count > 0)
@@ -162,13 +162,13 @@ public class LevelManager : MonoBehaviour {
             }
             else
             {
-                GameObject newBall = Instantiate(carPrefab);
-                Car c = newBall.GetComponent<Car>();
+                GameObject newCar = Instantiate(carPrefab);
+                Car c = newCar.GetComponent<Car>();
                 activeCars.Add(c);
                 return c;
             }
         }
-        else if (rash < 78)
+        else if (random < 78)
         {
             //Middle Car
             if (passiveCarsMiddle.Count > 0)
@@ -180,13 +180,13 @@ public class LevelManager : MonoBehaviour {
             }
             else
             {
-                GameObject newBall = Instantiate(carPrefabMiddle);
-                Car c = newBall.GetComponent<Car>();
+                GameObject newCar = Instantiate(carPrefabMiddle);
+                Car c = newCar.GetComponent<Car>();
                 activeCars.Add(c);
                 return c;
             }
         }
-        else if (rash < 91)
+        else if (random < 91)
         {
             //Short Car
             if (passiveCarsShort.Count > 0)
@@ -198,8 +198,8 @@ public class LevelManager : MonoBehaviour {
             }
             else
             {
-                GameObject newBall = Instantiate(carPrefabShort);
-                Car c = newBall.GetComponent<Car>();
+                GameObject newCar = Instantiate(carPrefabShort);
+                Car c = newCar.GetComponent<Car>();
                 activeCars.Add(c);
                 return c;
             }
@@ -216,8 +216,8 @@ public class LevelManager : MonoBehaviour {
             }
             else
             {
-                GameObject newBall = Instantiate(carPrefabLong);
-                Car c = newBall.GetComponent<Car>();
+                GameObject newCar = Instantiate(carPrefabLong);
+                Car c = newCar.GetComponent<Car>();
                 activeCars.Add(c);
                 return c;
             }
@@ -237,10 +237,10 @@ public class LevelManager : MonoBehaviour {
         }
         else
         {
-            GameObject newBall = Instantiate(verticleRoadPrefab);
+            GameObject newRoad = Instantiate(verticleRoadPrefab);
 
-            activeRoads.Add(newBall.transform);
-            return newBall.transform;
+            activeRoads.Add(newRoad.transform);
+            return newRoad.transform;
         }
     }
 

@@ -62,31 +62,31 @@ public class LevelParameters : MonoBehaviour {
         counter = Mathf.Clamp(counter,70,200);
         return counter;
     }
-    public static int GetVerticleRoadSquence()
+    public static int GetVerticleRoadSequence()
     {
         if (OnTutorial)
         {
             return UnityEngine.Random.Range(1,4);
         }
 
-        int rash = UnityEngine.Random.Range(0,100);
+        int random = UnityEngine.Random.Range(0,100);
         int ret = 1;
-        if(rash<35)
+        if(random<35)
         {
              float c =UnityEngine.Random.Range(1,1+UserLevel*.85f);
              ret =(int)c;
         }
-        else if(rash<60)
+        else if(random<60)
         {
             float c = UnityEngine.Random.Range(2, 2 + UserLevel * .85f);
             ret = (int)c;
         }
-        else if(rash<80)
+        else if(random<80)
         {
             float c = UnityEngine.Random.Range(3, 3 + UserLevel * .85f);
             ret = (int)c;
         }
-        else if(rash<90)
+        else if(random<90)
         {
             float c = UnityEngine.Random.Range(4, 4 + UserLevel * .85f);
             ret = (int)c;
@@ -101,16 +101,16 @@ public class LevelParameters : MonoBehaviour {
 
         return ret;
     }
-    public static int GetVerticleEmtySquence()
+    public static int GetVerticleEmptySequence()
     {
         if (OnTutorial)
         {
-            int rash = UnityEngine.Random.Range(0, 100);
-            if (rash < 50)
+            int random = UnityEngine.Random.Range(0, 100);
+            if (random < 50)
             {
                 return 1;
             } 
-            else if (rash < 90)
+            else if (random < 90)
             {
                 return 2;
             }
@@ -123,13 +123,13 @@ public class LevelParameters : MonoBehaviour {
         if(UserLevel==1)
         {
             //more empty track
-            int rash = UnityEngine.Random.Range(0, 100);
-            if (rash < 50)
+            int random = UnityEngine.Random.Range(0, 100);
+            if (random < 50)
             {
                 //4 to 6 count for empty
                 return UnityEngine.Random.Range(4, 7);
             }
-            else if (rash < 80)
+            else if (random < 80)
             {
                 return UnityEngine.Random.Range(3, 4);
             }
@@ -141,13 +141,13 @@ public class LevelParameters : MonoBehaviour {
         else if(UserLevel == 2)
         {
             //less empty track
-            int rash = UnityEngine.Random.Range(0, 100);
-            if (rash < 30)
+            int random = UnityEngine.Random.Range(0, 100);
+            if (random < 30)
             {
                 //4 to 6 count for empty
                 return UnityEngine.Random.Range(4, 7);
             }
-            else if (rash < 60)
+            else if (random < 60)
             {
                 return UnityEngine.Random.Range(3, 4);
             }
@@ -159,13 +159,13 @@ public class LevelParameters : MonoBehaviour {
         if (UserLevel == 3)
         {
             //less empty track
-            int rash = UnityEngine.Random.Range(0, 100);
-            if (rash < 20)
+            int random = UnityEngine.Random.Range(0, 100);
+            if (random < 20)
             {
                 //4 to 6 count for empty
                 return UnityEngine.Random.Range(4, 7);
             }
-            else if (rash < 50)
+            else if (random < 50)
             {
                 return UnityEngine.Random.Range(3, 4);
             }
@@ -177,17 +177,17 @@ public class LevelParameters : MonoBehaviour {
         else
         {
             //less empty track
-            int rash = UnityEngine.Random.Range(0, 100);
-            if (rash < 40)
+            int random = UnityEngine.Random.Range(0, 100);
+            if (random < 40)
             {
                 //1 to 4 count for emty
                 return 1;
             }
-            else if (rash < 80)
+            else if (random < 80)
             {
                 return 2;
             }
-            else if (rash < 90)
+            else if (random < 90)
             {
                 return 3;
             }
@@ -200,12 +200,12 @@ public class LevelParameters : MonoBehaviour {
 
     public static int GetHowManyCarOnLine()
     {
-        int rash = UnityEngine.Random.Range(0, 100);
-        if (rash < 60)
+        int random = UnityEngine.Random.Range(0, 100);
+        if (random < 60)
         {
             return 1;
         }
-        else if (rash < 90)
+        else if (random < 90)
         {
             return 2;
         }
@@ -214,14 +214,14 @@ public class LevelParameters : MonoBehaviour {
             return 3;
         }
     }
-    public static float GetMindDistanceBetweenCars()
+    public static float GetMinDistanceBetweenCars()
     {
-        int rash = UnityEngine.Random.Range(0, 100);
-        if (rash < 50)
+        int random = UnityEngine.Random.Range(0, 100);
+        if (random < 50)
         {
             return 7;
         }
-        else if(rash<90)
+        else if(random<90)
         {
             return 6;
         }
@@ -230,14 +230,14 @@ public class LevelParameters : MonoBehaviour {
             return 5;
         }
     }
-    public static float GetMindCarSpeed() 
+    public static float GetMinCarSpeed() 
     {
-        int rash = UnityEngine.Random.Range(0, 100);
-        if (rash < 50)
+        int random = UnityEngine.Random.Range(0, 100);
+        if (random < 50)
         {
             return 2;
         }
-        else if (rash < 90)
+        else if (random < 90)
         {
             return 2.35f;
         }

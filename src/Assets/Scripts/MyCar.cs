@@ -36,7 +36,7 @@ public class MyCar : MonoBehaviour
     public float currentSpeed;
     public float finishLine;
     public ParticleSystem crashParticle;
-    private int lastScore = 0;
+    private int lastScoredDistance = 0;
     private float turboActiveTime = 0;
     private float turboMaxActiveTime = 4;
 
@@ -71,7 +71,7 @@ public class MyCar : MonoBehaviour
     {
         waiting = false;
         StartCoroutine("SpeedUp");
-        lastScore = 0;
+        lastScoredDistance = 0;
     }
 
     public float lastSpeed;
@@ -308,9 +308,9 @@ public class MyCar : MonoBehaviour
 
 
         int score = (int)transform.position.z;
-        if (score > lastScore)
+        if (score > lastScoredDistance)
         {
-            lastScore = score;
+            lastScoredDistance = score;
             UiManager.instance.AddScore(1);
         }
 

@@ -50,7 +50,7 @@ public class UiManager : MonoBehaviour
     }
   }
 
-  public int BestScoree
+  public int BestScore
   {
     get
     {
@@ -75,7 +75,7 @@ public class UiManager : MonoBehaviour
   private void Start()
   {
     LastScore = LastScore;
-    BestScoree = BestScoree;
+    BestScore = BestScore;
     instance = this;
     menuPanel.SetActive(true);
     gamePanel.SetActive(false);
@@ -154,9 +154,9 @@ public class UiManager : MonoBehaviour
 
     LastScore = Score;
 
-    if (LastScore > BestScoree)
+    if (LastScore > BestScore)
     {
-      BestScoree = LastScore;
+      BestScore = LastScore;
     }
 
     Score = 0;
