@@ -4,22 +4,13 @@ using UnityEngine;
 public class FacebookManager : MonoBehaviour {
     void Awake()
     {
-        InitDelegate ad = null;
         if (FB.IsInitialized)
         {
            FB.ActivateApp();
         }
         else
         {
-            if (ad == null)
-            {
-                ad = delegate
-                {
-                    FB.ActivateApp();
-                    return;
-                };
-            }
-            FB.Init(ad, null,null);
+            FB.Init(delegate { FB.ActivateApp(); }, null,null);
         }
     }
 
@@ -27,22 +18,13 @@ public class FacebookManager : MonoBehaviour {
     {
         if (!pauseStatus)
         {
-            InitDelegate ad = null;
             if (FB.IsInitialized)
             {
                FB.ActivateApp();
             }
             else
             {
-                if (ad == null)
-                {
-                    ad = delegate
-                    {
-                        FB.ActivateApp();
-                        return;
-                    };
-                }
-                FB.Init(ad, null,null);
+                FB.Init(delegate { FB.ActivateApp(); }, null,null);
             }
         }
     }

@@ -44,10 +44,9 @@ public class LevelManager : MonoBehaviour {
     {
         Level levelInfo = new Level();
         levelInfo.distance = LevelParameters.GetLevelDistance();
-        int counter = levelInfo.distance;
         int lengthCounter = 0;
         bool roadType = true;
-        while (lengthCounter < counter)
+        while (lengthCounter < levelInfo.distance)
         {
             if (roadType)
             {
@@ -83,8 +82,7 @@ public class LevelManager : MonoBehaviour {
     }
     public void CreateLevel()
     {
-        Level level = new Level();
-        level = GetLevelInfo();
+        Level level = GetLevelInfo();
         float lastZRoads = 0;
         for (int i=0;i< level.verticlesRoads.Count;i++)
         {

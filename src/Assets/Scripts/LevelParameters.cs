@@ -73,28 +73,23 @@ public class LevelParameters : MonoBehaviour {
         int ret = 1;
         if(random<35)
         {
-             float c =UnityEngine.Random.Range(1,1+UserLevel*.85f);
-             ret =(int)c;
+            ret = (int)UnityEngine.Random.Range(1, 1 + UserLevel * .85f);
         }
         else if(random<60)
         {
-            float c = UnityEngine.Random.Range(2, 2 + UserLevel * .85f);
-            ret = (int)c;
+            ret = (int)UnityEngine.Random.Range(2, 2 + UserLevel * .85f);
         }
         else if(random<80)
         {
-            float c = UnityEngine.Random.Range(3, 3 + UserLevel * .85f);
-            ret = (int)c;
+            ret = (int)UnityEngine.Random.Range(3, 3 + UserLevel * .85f);
         }
         else if(random<90)
         {
-            float c = UnityEngine.Random.Range(4, 4 + UserLevel * .85f);
-            ret = (int)c;
+            ret = (int)UnityEngine.Random.Range(4, 4 + UserLevel * .85f);
         }
         else
         {
-            float c = UnityEngine.Random.Range(5, 5 + UserLevel * .85f);
-            ret = (int)c;
+            ret = (int)UnityEngine.Random.Range(5, 5 + UserLevel * .85f);
         }
 
         ret = Mathf.Clamp(ret,1,10);

@@ -269,8 +269,8 @@ public class MyCar : MonoBehaviour
             pressedTime = Mathf.Clamp(pressedTime - Time.deltaTime * timeForturbo, 0, timeForturbo);
             if (LevelParameters.OnTutorial)
             {
-                pressedTime = Mathf.Clamp(pressedTime - Time.deltaTime * timeForturbo, 0, timeForturbo); ;
-                pressedTime = Mathf.Clamp(pressedTime - Time.deltaTime * timeForturbo, 0, timeForturbo); ;
+                pressedTime = Mathf.Clamp(pressedTime - Time.deltaTime * timeForturbo, 0, timeForturbo);
+                pressedTime = Mathf.Clamp(pressedTime - Time.deltaTime * timeForturbo, 0, timeForturbo);
 
             }
 
@@ -349,7 +349,6 @@ public class MyCar : MonoBehaviour
         isPressed = false;
         transform.position = Vector3.zero;
         gameState = GameState.onMenu;
-        transform.position = Vector3.zero;
         MakeTurboOff();
     }
 
