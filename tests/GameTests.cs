@@ -1,4 +1,4 @@
-// One short test a job of ../shared/JOBS.md, driven through the scene player/ builds, then the rules the jobs rest on.
+// One short test for each thing the game does, driven through the scene player/ builds, then the rules those rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
